@@ -252,11 +252,8 @@ namespace RaldeZo
                             result.AppendLine(String.Format("{0} - {1}", error.PropertyName, error.ErrorMessage));
                         }
                     }
+                    return result.ToString();
                 }
-
-                // This always returns inside the try unless building the text throws, so the
-                // inner-exception lines run only after such a failure.
-                return result.ToString();
             }
             catch
             {

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using System.Net;
+using Xunit;
+
+namespace RaldeZo.Tests
+{
+    public class PostalTests
+    {
+        [Fact]
+        public void PostalCostOfARegisteredLetter()
+        {
+            Assert.Equal(22, PostalCostCalculator.CalculateCost(120, PostalCostCalculator.PostalType.RegisteredLetter));
+        }
+
+        [Theory]
+        [InlineData(0.5, PostalCostCalculator.PostalType.RegisteredLetter, 16)]
+        [InlineData(20, PostalCostCalculator.PostalType.cerifiedLetter, 19)]
+        [InlineData(21, PostalCostCalculator.PostalType.cerifiedLetter, 21)]
+        [InlineData(2000, PostalCostCalculator.PostalType.Letter, 45)]
+        [InlineData(1501, PostalCostCalculator.PostalType.EMS, 97)]
+        [InlineData(20000, PostalCostCalculator.PostalType.EMS, 804)]
+        public void PostalPriceBandsHaveAOneGramFloor(double grams, PostalCostCalculator.PostalType type, int cost)
+        {
+            Assert.Equal(cost, PostalCostCalculator.CalculateCost(grams, type));
+        }
+
+        [Fact]
+        public void AWeightBeyondTheBandsHasNoPrice()
+        {
+            Assert.Throws<InvalidOperationException>(() => PostalCostCalculator.CalculateCost(2001, PostalCostCalculator.PostalType.RegisteredLetter));
+        }
+
+        [Fact]
+        public void ThaiZipcodeLookUp()
+        {
+            Assert.Equal("เชียงใหม่", ZipcodeHelper.GetProvince(50000));
+            Assert.Equal("เมืองเชียงใหม่", ZipcodeHelper.GetAmphur(50000));
+            Assert.Equal("50000", ZipcodeHelper.GetZipCode("เมืองเชียงใหม่", "เชียงใหม่"));
+            Assert.Equal("เชียงใหม่", ZipcodeHelper.GetPostStation(50000));
+            Assert.Equal("กรุงเทพมหานคร", ZipcodeHelper.GetProvince(10200));
+            Assert.Equal(new[] { "กะทู้", "ถลาง", "เมืองภูเก็ต" }, ZipcodeHelper.GetAmphur("ภูเก็ต").Select(z => z.Amphur).Distinct().OrderBy(a => a, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void ZipCodeOfAnAmphurWithOneCodeOrNone()
+        {
+            Assert.Equal("83110", ZipcodeHelper.GetZipCode("ถลาง", "ภูเก็ต"));
+            Assert.Equal("", ZipcodeHelper.GetZipCode("ถลาง", "เชียงใหม่"));
+            Assert.Equal("เมืองภูเก็ต", ZipcodeHelper.GetPostStation(83100));
+            Assert.Throws<NullReferenceException>(() => ZipcodeHelper.GetProvince(99999));
+        }
+
+        [Fact]
+        public void EmsCodeNationalIdAndActiveIp()
+        {
+            Assert.Equal("EB010000019TH", Util.GenerateEMSCode("EB", 1, 1));
+            Assert.True(Util.IsNationalIDValid("1-1017-00207-03-0"));
+            string ip = "none", error;
+            Assert.True(Util.GetActiveIPAddress(ref ip, out error));
+            Assert.Equal(4, IPAddress.Parse(ip).GetAddressBytes().Length);
+            Assert.Equal("", error);
+        }
+
+        [Fact]
+        public void EmsCheckDigitMapsRemaindersZeroAndOne()
+        {
+            Assert.Equal("EB010000075TH", Util.GenerateEMSCode("EB", 1, 7));
+            Assert.Equal("EB010000040TH", Util.GenerateEMSCode("EB", 1, 4));
+        }
+
+        [Theory]
+        [InlineData("3100500123458", true)]
+        [InlineData("3100500123457", false)]
+        [InlineData("0100500123458", false)]
+        [InlineData("310050012345", false)]
+        public void NationalIdNeedsThirteenDigitsAndItsCheckDigit(string id, bool valid)
+        {
+            Assert.Equal(valid, Util.IsNationalIDValid(id));
+        }
+    }
+}
