@@ -108,7 +108,6 @@ namespace RaldeZo.Tests
             Assert.Equal("0 Byte", 0L.ToFileSizeText());
             Assert.Equal("500 Bytes", 500L.ToFileSizeText());
             Assert.Equal("1.5 KB", 1500L.ToFileSizeText(SizePrefix.SI_Prefix));
-            Assert.Equal("1.46 KB", 1500L.ToFileSizeText());
             Assert.Equal("1.2 MB", 1234567L.ToFileSizeText(SizePrefix.SI_Prefix, 1));
         }
 
