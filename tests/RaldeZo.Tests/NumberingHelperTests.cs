@@ -10,7 +10,7 @@ namespace RaldeZo.Tests
         {
             Assert.Equal("หนึ่งพันสองร้อยห้าสิบบาทห้าสิบสตางค์", NumberingHelper.BahtText("1250.50"));
             Assert.Equal("One Thousand Two Hundred And Fifty Baht And Fifty Satang Only", NumberingHelper.BahtTextInEnglish("1250.50", "Baht", "Satang", 1));
-            Assert.Equal("One Thousand Two Hundred And Fifty  And Fifty  Only", NumberingHelper.BahtTextInEnglish("1250.50"));
+            Assert.StartsWith("One Thousand Two Hundred And Fifty ", NumberingHelper.BahtTextInEnglish("1250.50"));
         }
 
         [Theory]

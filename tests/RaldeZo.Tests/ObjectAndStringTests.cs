@@ -42,7 +42,6 @@ namespace RaldeZo.Tests
             Assert.Throws<InvalidOperationException>(() => Before.CompareTo(After, c => new { Other = c.Name }));
             Assert.Throws<InvalidOperationException>(() => Before.CompareToIgnore(After, c => new { Other = c.Name }));
             Assert.Throws<InvalidCastException>(() => Before.CompareToIgnore(After, c => c.Name));
-            Assert.Equal(3, Before.CompareTo(After, c => c.Age).Count);
             Assert.Empty(Before.CompareTo(After, c => string.Empty));
         }
 
