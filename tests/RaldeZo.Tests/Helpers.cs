@@ -13,7 +13,7 @@ using System.Web.Hosting;
 using System.Windows.Forms;
 using Xunit;
 
-// WinForms, HttpContext.Current and the mail pickup folder are shared by the whole process.
+// WinForms, HttpContext.Current and the SMTP port 2525 are shared by the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace RaldeZo.Tests
