@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
@@ -267,11 +268,8 @@ namespace RaldeZo
                 transferText("y", runProc.MainWindowHandle);
                 var rand = new RNGCryptoServiceProvider();
                 byte[] randomByte = new byte[1];
-                // The loop variable is incremented twice per pass, so this sends 25 random
-                // letters, not 50.
                 for (int i = 1; i <= 5 * 10; i++)
                 {
-                    i++;
                     rand.GetBytes(randomByte);
                     // The modulo maps a random byte to a lowercase letter a–z.
                     char letter = (char)('a' + randomByte[0] % 26);
@@ -289,7 +287,7 @@ namespace RaldeZo
 
         /// <summary>
         /// Types a pgp decrypt command, then the passphrase, into the console window. The output
-        /// file is assumed to be the input path with ".pgp" removed.
+        /// file is assumed to be the input path with its trailing ".pgp" removed.
         /// </summary>
         public void pgpDecryptFile(string inputFilePath, string passphase, Process runProc)
         {
@@ -297,10 +295,9 @@ namespace RaldeZo
             logs.Add(new GPGLog(GPGOutputLogType.Information, "If checkOutput is set to false. This is useless log."));
             if (File.Exists(inputFilePath))
             {
-                // Replace removes every ".pgp" substring in the path, not only the extension.
-                if (File.Exists((inputFilePath.Replace(".pgp", ""))))
+                if (File.Exists((Regex.Replace(inputFilePath, @"\.pgp$", ""))))
                 {
-                    File.Delete((inputFilePath.Replace(".pgp", ""))); // This is bad work around
+                    File.Delete((Regex.Replace(inputFilePath, @"\.pgp$", ""))); // This is bad work around
                 }
                 Thread.Sleep(50);
                 transferText("pgp.exe \"" + inputFilePath + "\"", runProc.MainWindowHandle);

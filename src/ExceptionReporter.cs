@@ -263,12 +263,12 @@ namespace RaldeZo
             innerEx = ex.InnerException;
             if (innerEx != null)
             {
-                result.AppendLine(string.Format("\t{0}{1}", innerEx.GetType(), innerEx.Message));
+                result.AppendLine(string.Format("\t{0} : {1}", innerEx.GetType(), innerEx.Message));
 
                 innerEx = innerEx.InnerException;
                 if (innerEx != null)
                 {
-                    result.AppendLine(string.Format("\t\t{0}{1}", innerEx.GetType(), innerEx.Message));
+                    result.AppendLine(string.Format("\t\t{0} : {1}", innerEx.GetType(), innerEx.Message));
                 }
             }
 

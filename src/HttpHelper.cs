@@ -123,9 +123,8 @@ namespace RaldeZo
             else if (ua.MozillaProduct == "Mozilla/4.0" && platform.StartsWith("compatible; MSIE 7.0"))
             {
                 string[] platformElements = platform.Split(new string[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
-                // The browser is taken from the third entry from the end, and Browser joins its
-                // first two words.
-                string[] otherElements = platformElements[platformElements.Length - 3].Split(new char[] { ' ' });
+                // The browser is taken from the MSIE entry, and Browser joins its first two words.
+                string[] otherElements = platformElements[1].Split(new char[] { ' ' });
                 browserName = otherElements;
                 ua.PlatformName = "Windows";
                 ua.PlatformVersion = platformElements[2].Split(new char[] { ' ' })[2];

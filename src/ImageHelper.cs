@@ -80,8 +80,7 @@ namespace RaldeZo
                 lnRatio = (decimal)lnHeight / loBMP.Height;
                 lnNewHeight = lnHeight;
                 decimal lnTemp = loBMP.Width * lnRatio;
-                // Truncates here but rounds in the other branch, so 333.7 becomes 333, not 334.
-                lnNewWidth = (int)lnTemp;
+                lnNewWidth = (int)Math.Round(lnTemp);
             }
             //++ Resize Image.
             Bitmap bmpResized = new Bitmap(lnNewWidth, lnNewHeight);

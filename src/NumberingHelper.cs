@@ -38,10 +38,7 @@ namespace RaldeZo
         }
         public static Boolean IsNumber(this string str, int minimumLength, int maximumLength)
         {
-            // The pattern is not anchored, so any run of at least minimumLength digits anywhere in
-            // str matches; "ab123cd" passes with 3 to 5, and a longer run still matches because a
-            // substring satisfies the maximum.
-            Regex regexItem = new Regex(@"\d{" + minimumLength.ToString() + "," + maximumLength.ToString() + "}");
+            Regex regexItem = new Regex(@"^\d{" + minimumLength.ToString() + "," + maximumLength.ToString() + "}$");
             return regexItem.IsMatch(str);
         }
 
@@ -192,13 +189,10 @@ namespace RaldeZo
                     Minus += "ล้าน";
                 }
                 // A one in the units place of a millions group is read as "et" in Thai, except at
-                // the very front, which the next step puts back.
+                // the front of the number, after the sign word, which the next step puts back.
                 Minus = Minus.Replace("หนึ่งล้าน", "เอ็ดล้าน");
             }
-            if (Minus.Length >= 8 && Minus.Substring(0, 8) == "เอ็ดล้าน")
-            {
-                Minus = "หนึ่ง" + Minus.Substring(4);
-            }
+            Minus = Regex.Replace(Minus, "^(ลบ)?เอ็ดล้าน", "$1หนึ่งล้าน");
             if (Minus.Length > 0)
             {
                 Minus += BahtStr;
@@ -286,9 +280,8 @@ namespace RaldeZo
                 // string goes to ToInt32.
                 iFullNum = Convert.ToInt32(sNum.Substring(0, iIndex));
                 strCents = sNum.Substring(iIndex + 1);
-                // The digits after the point are read as a plain integer, so ".5" gives 5 cents,
-                // not 50.
-                iCents = Convert.ToInt32(strCents);
+                // The first two digits after the point are the cents, so ".5" gives 50.
+                iCents = Convert.ToInt32(strCents.PadRight(2, '0').Substring(0, 2));
             }
             else
             {
@@ -302,8 +295,6 @@ namespace RaldeZo
             }
 
             iFullNum = Math.Abs(iFullNum);
-            // A zero integer part returns "Zero" at once, so any cents are dropped.
-            if (iFullNum == 0) return strTenth[0, 0];
 
             int[] intTmp = new int[4];
 
@@ -380,7 +371,7 @@ namespace RaldeZo
                 // get here.
                 strTemp2 = strTemp2 + " And " + strTenth[0, iCents] + " " + stangStr;
             }
-            return strTmpNum + " " + bahtStr + strTemp2 + " Only";
+            return (strTmpNum.Length == 0 ? strTenth[0, 0] : strTmpNum) + " " + bahtStr + strTemp2 + " Only";
         }
         /// <summary>
         /// แปลงจำนวนเต็มให้อยู่ในรูปแบบเลขฐานสอง

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
@@ -59,14 +60,13 @@ namespace RaldeZo
         }
 
         /// <summary>
-        /// Selecting each registered control in turn moves focus away from the previous one, which
-        /// fires its Validated handler, so all but the last one get checked.
+        /// Raises the Validated event of each registered control, so every one gets checked.
         /// </summary>
         public void ValidateErrors()
         {
             foreach (Control ctrl in ctrls)
             {
-                ctrl.Select();
+                typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctrl, new object[] { EventArgs.Empty });
             }
         }
 

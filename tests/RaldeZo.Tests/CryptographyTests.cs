@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace RaldeZo.Tests
@@ -118,6 +120,29 @@ namespace RaldeZo.Tests
             Assert.True(Parse(parser, "").IsSuccess);
         }
 
+        [DllImport("libc")]
+        private static extern int dup(int fd);
+
+        [DllImport("libc")]
+        private static extern int dup2(int fd, int fd2);
+
+        /// <summary>
+        /// What the call writes to standard error, where Mono's SendMessage stand-in prints each
+        /// message.
+        /// </summary>
+        private string StandardError(Action call)
+        {
+            string file = Path.Combine(keyring.Home, "stderr.txt");
+            int saved = dup(2);
+            using (var stream = File.OpenWrite(file))
+            {
+                dup2((int)stream.SafeFileHandle.DangerousGetHandle(), 2);
+                try { call(); }
+                finally { dup2(saved, 2); }
+            }
+            return File.ReadAllText(file);
+        }
+
         [Fact]
         public void PgpCommandsAreTypedIntoTheConsole()
         {
@@ -126,8 +151,10 @@ namespace RaldeZo.Tests
             int id = console.Id;
             try
             {
-                manager.pgpEncryptFile(input, "Somchai", console);
+                string typed = StandardError(() => manager.pgpEncryptFile(input, "Somchai", console));
                 Assert.False(File.Exists(stale));
+                // One Enter after the command, "y", each of the 50 random letters and "exit".
+                Assert.Equal(53, Regex.Matches(typed, "0x102, 0xd,").Count);
                 Assert.Throws<InvalidOperationException>(() => console.Id);
 
                 console = Process.GetProcessById(id);
@@ -136,6 +163,15 @@ namespace RaldeZo.Tests
                 File.WriteAllText(stale, "encrypted");
                 manager.pgpDecryptFile(stale, "secret", console);
                 Assert.False(File.Exists(input));
+                string keys = Path.Combine(keyring.Home, "keys.pgp"), elsewhere = Path.Combine(keyring.Home, "keys", "doc.txt");
+                Directory.CreateDirectory(keys);
+                Directory.CreateDirectory(Path.GetDirectoryName(elsewhere));
+                File.WriteAllText(elsewhere, "other");
+                File.WriteAllText(Path.Combine(keys, "doc.txt"), "old");
+                File.WriteAllText(Path.Combine(keys, "doc.txt.pgp"), "encrypted");
+                manager.pgpDecryptFile(Path.Combine(keys, "doc.txt.pgp"), "secret", console);
+                Assert.False(File.Exists(Path.Combine(keys, "doc.txt")));
+                Assert.True(File.Exists(elsewhere));
             }
             finally
             {

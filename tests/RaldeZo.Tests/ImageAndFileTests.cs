@@ -66,6 +66,7 @@ namespace RaldeZo.Tests
             Assert.Equal(new Size(80, 40), SizeOf(ImageHelper.ResizeImage(file, 80, 60)));
             Assert.Equal(new Size(80, 40), SizeOf(ImageHelper.ResizeImage((Image)picture, 80, 60)));
             Assert.Equal(new Size(80, 40), SizeOf(ImageHelper.ResizeImage(png, 80, 60)));
+            Assert.Equal(new Size(30, 90), SizeOf(ImageHelper.ResizeImage(Picture(100, 301), 90, 90)));
             Assert.Equal(new Size(60, 30), SizeOf(ImageHelper.ResizeImage(png, ImageHelper.ImageOrientation.Horizontal, 60)));
             Assert.Equal(new Size(100, 50), ImageHelper.FlexibleResizeImage(picture, 50, 50, ImageHelper.FlexibleImage.Short).Size);
             var cropped = (Bitmap)ImageHelper.CropImage(picture, 20, 10, true);

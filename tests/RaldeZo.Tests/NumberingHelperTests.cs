@@ -24,6 +24,7 @@ namespace RaldeZo.Tests
         [InlineData("0", "ศูนย์บาทถ้วน")]
         [InlineData("0.5", "ศูนย์บาทห้าสิบสตางค์")]
         [InlineData("-25", "ลบยี่สิบห้าบาทถ้วน")]
+        [InlineData("-1500000", "ลบหนึ่งล้านห้าแสนบาทถ้วน")]
         [InlineData("3.21", "สามบาทยี่สิบเอ็ดสตางค์")]
         [InlineData("3.01", "สามบาทหนึ่งสตางค์")]
         [InlineData("3.10", "สามบาทสิบสตางค์")]
@@ -44,9 +45,11 @@ namespace RaldeZo.Tests
         [InlineData("1000005", "One Million Five Baht Only")]
         [InlineData("12.21", "Twelve Baht And Twenty One Satang Only")]
         [InlineData("12.30", "Twelve Baht And Thirty Satang Only")]
-        [InlineData("12.5", "Twelve Baht And Five Satang Only")]
+        [InlineData("12.5", "Twelve Baht And Fifty Satang Only")]
+        [InlineData("1.05", "One Baht And Five Satang Only")]
         [InlineData("115", "One Hundred And Fifteen Baht Only")]
-        [InlineData("0.75", "Zero")]
+        [InlineData("0.75", "Zero Baht And Seventy Five Satang Only")]
+        [InlineData("0", "Zero Baht Only")]
         public void BahtTextInEnglishGroupsThousandsAndReadsCents(string amount, string words)
         {
             Assert.Equal(words, NumberingHelper.BahtTextInEnglish(amount, "Baht", "Satang", 1));
@@ -65,7 +68,7 @@ namespace RaldeZo.Tests
             Assert.True("1,000".IsInteger());
             Assert.True("9999999999".IsInteger64());
             Assert.True("1,234.5".IsDouble());
-            Assert.True("ab123cd".IsNumber(3, 5));
+            Assert.True("1234".IsNumber(3, 5));
             Assert.Equal(1000, "1,000".ToInt());
             Assert.Equal(9999999999L, "9999999999".ToInt64());
             Assert.Equal(1234.5, "1,234.5".ToDouble());
@@ -81,6 +84,8 @@ namespace RaldeZo.Tests
             Assert.False("".IsInteger64());
             Assert.False("x".IsDouble());
             Assert.False("12".IsNumber(3, 5));
+            Assert.False("1234567".IsNumber(3, 5));
+            Assert.False("ab123cd".IsNumber(3, 5));
             Assert.Equal(0, "x".ToInt());
             Assert.Equal(0, "".ToInt64());
             Assert.Equal(0, "x".ToDouble());

@@ -121,22 +121,21 @@ namespace RaldeZo.Tests
             var mail = new TextBox { Name = "mail", Text = "somchai@company.example" };
             var age = new TextBox { Name = "age", Text = "30" };
             var other = new TextBox { Name = "other" };
-            using (Shown(name, mail, age, other))
+            using (Shown(mail, age, other, name))
             {
                 var handler = new ValidationHandler(errors, "@company.example");
-                handler.ValidateNonEmpty(name, "ชื่อ");
                 handler.ValidateEmail(mail);
                 handler.ValidateInteger(age, "อายุ", false);
                 handler.ValidateInteger(other, "อื่นๆ", true);
+                handler.ValidateNonEmpty(name, "ชื่อ");
                 handler.ValidateErrors();
-                Raise(other, "OnValidated");
 
                 Assert.True(handler.HasErrors);
                 Assert.Equal("กรุณาระบุ ชื่อ", errors.GetError(name));
                 Assert.Equal("", errors.GetError(mail));
 
                 name.Text = "สมชาย";
-                Raise(name, "OnValidated");
+                handler.ValidateErrors();
                 Assert.False(handler.HasErrors);
                 Assert.Equal("", errors.GetError(name));
 
