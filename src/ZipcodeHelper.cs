@@ -60,7 +60,7 @@ namespace RaldeZo {
                 if (subResult.Count == 1)
                     return subResult.First().Zipcode.ToString();
                 else
-                    return result.FirstOrDefault(c => c.PostStationName == City).Zipcode.ToString();
+                    return result.First().Zipcode.ToString();
             }
             else {
                 return "";

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Resources;
 using Xunit;
 
 namespace RaldeZo.Tests
@@ -39,6 +41,9 @@ namespace RaldeZo.Tests
             Assert.Equal("50000", ZipcodeHelper.GetZipCode("เมืองเชียงใหม่", "เชียงใหม่"));
             Assert.Equal("เชียงใหม่", ZipcodeHelper.GetPostStation(50000));
             Assert.Equal("กรุงเทพมหานคร", ZipcodeHelper.GetProvince(10200));
+            Assert.Equal("ภูเก็ต", ZipcodeHelper.GetProvince(83000));
+            Assert.Equal("เมืองภูเก็ต", ZipcodeHelper.GetAmphur(83000));
+            Assert.Equal("ภูเก็ต", ZipcodeHelper.GetPostStation(83000));
             Assert.Equal(new[] { "กะทู้", "ถลาง", "เมืองภูเก็ต" }, ZipcodeHelper.GetAmphur("ภูเก็ต").Select(z => z.Amphur).Distinct().OrderBy(a => a, StringComparer.Ordinal));
         }
 
@@ -46,6 +51,12 @@ namespace RaldeZo.Tests
         public void ZipCodeOfAnAmphurWithOneCodeOrNone()
         {
             Assert.Equal("83110", ZipcodeHelper.GetZipCode("ถลาง", "ภูเก็ต"));
+            Assert.Equal("82160", ZipcodeHelper.GetZipCode("เกาะยาว", "พังงา"));
+            Assert.Equal("90110", ZipcodeHelper.GetZipCode("หาดใหญ่", "สงขลา"));
+            var rows = SerializeHelper.Deserialize<List<ZipcodeInfo>>((byte[])new ResourceManager("RaldeZo.Properties.Resources", typeof(ZipcodeHelper).Assembly).GetObject("PostinfoList"));
+            Assert.Equal(1177, rows.Count);
+            foreach (var pair in rows.Select(r => Tuple.Create(r.Amphur, r.City)).Distinct())
+                Assert.NotEqual("", ZipcodeHelper.GetZipCode(pair.Item1, pair.Item2));
             Assert.Equal("", ZipcodeHelper.GetZipCode("ถลาง", "เชียงใหม่"));
             Assert.Equal("เมืองภูเก็ต", ZipcodeHelper.GetPostStation(83100));
             Assert.Throws<NullReferenceException>(() => ZipcodeHelper.GetProvince(99999));
