@@ -55,12 +55,12 @@ namespace RaldeZo
             // 
             this.lblInfo.Location = new Point(12, 9);
             this.lblInfo.Name = "lblInfo";
-            this.lblInfo.Size = new Size(560, 48);
+            this.lblInfo.Size = new Size(560, 66);
             this.lblInfo.TabIndex = 0;
             // 
             // txtMessage
             // 
-            this.txtMessage.Location = new Point(12, 60);
+            this.txtMessage.Location = new Point(12, 78);
             this.txtMessage.Name = "txtMessage";
             this.txtMessage.ReadOnly = true;
             this.txtMessage.Size = new Size(560, 20);
@@ -68,7 +68,7 @@ namespace RaldeZo
             // 
             // txtDetail
             // 
-            this.txtDetail.Location = new Point(12, 86);
+            this.txtDetail.Location = new Point(12, 104);
             this.txtDetail.Multiline = true;
             this.txtDetail.Name = "txtDetail";
             this.txtDetail.ReadOnly = true;
@@ -78,7 +78,7 @@ namespace RaldeZo
             // 
             // lblStatus
             // 
-            this.lblStatus.Location = new Point(12, 295);
+            this.lblStatus.Location = new Point(12, 313);
             this.lblStatus.Name = "lblStatus";
             this.lblStatus.Size = new Size(470, 23);
             this.lblStatus.TabIndex = 3;
@@ -86,7 +86,7 @@ namespace RaldeZo
             // btnClose
             // 
             this.btnClose.DialogResult = DialogResult.OK;
-            this.btnClose.Location = new Point(497, 292);
+            this.btnClose.Location = new Point(497, 310);
             this.btnClose.Name = "btnClose";
             this.btnClose.Size = new Size(75, 26);
             this.btnClose.TabIndex = 4;
@@ -98,7 +98,7 @@ namespace RaldeZo
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.btnClose;
-            this.ClientSize = new Size(584, 330);
+            this.ClientSize = new Size(584, 348);
             this.Controls.Add(this.lblInfo);
             this.Controls.Add(this.txtMessage);
             this.Controls.Add(this.txtDetail);
