@@ -246,7 +246,8 @@ namespace RaldeZo
 
         /// <summary>
         /// Types a pgp encrypt command into the console started by pgpInitial, then closes the
-        /// Process handle. The logs list is never returned to the caller.
+        /// Process handle. The logs list is never returned to the caller; a missing input file
+        /// throws FileNotFoundException.
         /// </summary>
         public void pgpEncryptFile(string inputFilePath, string receiverName, Process runProc)
         {
@@ -283,11 +284,13 @@ namespace RaldeZo
                 return;
             }
             logs.Add(new GPGLog(GPGOutputLogType.Critical, "Input file path not found."));            
+            throw new FileNotFoundException("Input file path not found.", inputFilePath);
         }
 
         /// <summary>
-        /// Types a pgp decrypt command, then the passphrase, into the console window. The output
-        /// file is assumed to be the input path with its trailing ".pgp" removed.
+        /// Types a pgp decrypt command, then the passphrase and "exit", into the console window. The
+        /// output file is assumed to be the input path with its trailing ".pgp" removed; a missing
+        /// input file throws FileNotFoundException.
         /// </summary>
         public void pgpDecryptFile(string inputFilePath, string passphase, Process runProc)
         {
@@ -295,7 +298,9 @@ namespace RaldeZo
             logs.Add(new GPGLog(GPGOutputLogType.Information, "If checkOutput is set to false. This is useless log."));
             if (File.Exists(inputFilePath))
             {
-                if (File.Exists((Regex.Replace(inputFilePath, @"\.pgp$", ""))))
+                // Only a ".pgp" input has an output of another name to clear; any other would be the
+                // input itself.
+                if (inputFilePath.EndsWith(".pgp") && File.Exists((Regex.Replace(inputFilePath, @"\.pgp$", ""))))
                 {
                     File.Delete((Regex.Replace(inputFilePath, @"\.pgp$", ""))); // This is bad work around
                 }
@@ -304,11 +309,13 @@ namespace RaldeZo
                 Thread.Sleep(50);
                 transferText(passphase, runProc.MainWindowHandle);                
                 Thread.Sleep(50);                
+                transferText("exit", runProc.MainWindowHandle);
                 runProc.Close();
                 Thread.Sleep(50);
                 return;
             }
             logs.Add(new GPGLog(GPGOutputLogType.Critical, "Input file path not found."));
+            throw new FileNotFoundException("Input file path not found.", inputFilePath);
         }
         #endregion
         #endregion

@@ -12,11 +12,12 @@ namespace RaldeZo
         /// </summary>
         public string GenerateMD5(string plainText)
         {
-            MD5CryptoServiceProvider myMd5 = new MD5CryptoServiceProvider();
-
-            byte[] inputBytes;
-            inputBytes = Encoding.Default.GetBytes(plainText);
-            return BitConverter.ToString(myMd5.ComputeHash(inputBytes)).Replace("-", "");
+            using (MD5CryptoServiceProvider myMd5 = new MD5CryptoServiceProvider())
+            {
+                byte[] inputBytes;
+                inputBytes = Encoding.Default.GetBytes(plainText);
+                return BitConverter.ToString(myMd5.ComputeHash(inputBytes)).Replace("-", "");
+            }
         }
     }
 }

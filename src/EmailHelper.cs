@@ -25,14 +25,16 @@ namespace RaldeZo
                     mailMessage.Attachments.Add(new Attachment(new MemoryStream(attachmentsData[i]), attachmentsNames[i]));
                 }
 
-                var smtpClient = new SmtpClient();
-                if (!string.IsNullOrEmpty(smtpHost))
-                    smtpClient.Host = smtpHost;
-                if (smtpPort.HasValue)
-                    smtpClient.Port = smtpPort.Value;
+                using (var smtpClient = new SmtpClient())
+                {
+                    if (!string.IsNullOrEmpty(smtpHost))
+                        smtpClient.Host = smtpHost;
+                    if (smtpPort.HasValue)
+                        smtpClient.Port = smtpPort.Value;
 
-                smtpClient.Send(mailMessage);
-                return true;
+                    smtpClient.Send(mailMessage);
+                    return true;
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Text;
 using System.Reflection;
@@ -69,8 +70,8 @@ namespace RaldeZo
                     // still run.
                     try
                     {
-                        //insert log to DB
-                        using (SqlConnection connG = new SqlConnection(@"Data Source=dev.company.example;Persist Security Info=True;User ID=app_user;Password=<password>;Initial Catalog=PRINOVIOUnclassify"))
+                        //insert log to DB, through the app config's connection string "ExceptionReporter"
+                        using (SqlConnection connG = new SqlConnection(ConfigurationManager.ConnectionStrings["ExceptionReporter"]?.ConnectionString))
                         {
                             SqlCommand cmdDB = new SqlCommand();
                             cmdDB.Connection = connG;
@@ -84,7 +85,7 @@ namespace RaldeZo
                                 cmdDB.Parameters.AddWithValue("@IsOpenDialog", isOpenDialog ? "1" : "0");
                                 if (httpRequest != null)
                                 {
-                                    cmdDB.Parameters.AddWithValue("@HttpRequest", httpRequest.ToString());
+                                    cmdDB.Parameters.AddWithValue("@HttpRequest", httpRequest.Url.ToString());
                                 }
                                 else
                                 {
@@ -118,7 +119,7 @@ namespace RaldeZo
                     String bcc = null;
 
                     String stringTemplate = Properties.Resources.PRINOVIOExceptionReporter;
-                    stringTemplate = stringTemplate.Replace("{errorMessage}", exception.GetBaseException().GetType() == null ? "" : HttpUtility.HtmlEncode(exception.GetBaseException().GetType().ToString() + " : " + exception.Message));
+                    stringTemplate = stringTemplate.Replace("{errorMessage}", exception.GetBaseException().GetType() == null ? "" : HttpUtility.HtmlEncode(exception.GetBaseException().GetType().ToString() + " : " + exception.GetBaseException().Message));
 
                     var assemblies = AppDomain.CurrentDomain.GetAssemblies();
 
@@ -164,7 +165,7 @@ namespace RaldeZo
                         }
 
                         stringTemplate = stringTemplate.Replace("{HTTP_X_FORWARDED_FOR}", HttpUtility.HtmlEncode(httpRequest.ServerVariables["HTTP_X_FORWARDED_FOR"]));
-                        stringTemplate = stringTemplate.Replace("{HTTP_REFERER}", HttpUtility.HtmlEncode(httpRequest.Url.ToString()));
+                        stringTemplate = stringTemplate.Replace("{HTTP_REFERER}", HttpUtility.HtmlEncode(httpRequest.ServerVariables["HTTP_REFERER"]));
                         stringTemplate = stringTemplate.Replace("{HTTP_USER_AGENT}", HttpUtility.HtmlEncode(httpRequest.UserAgent));
 
                         // The comment-tag placeholders hide the desktop or the web section of the

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 //--
 namespace RaldeZo
@@ -67,15 +68,16 @@ namespace RaldeZo
 
         /// <summary>
         /// Parsing is positional: the text after the first " (" up to the next ")" is the platform,
-        /// and each branch indexes fixed slots, so an unexpected layout throws IndexOutOfRange or
-        /// ArgumentOutOfRange instead of returning partial data.
+        /// and each branch indexes fixed slots, so an unexpected layout throws IndexOutOfRange
+        /// instead of returning partial data.
         /// </summary>
         public static UserAgent UserAgentInfo(string userAgentString)
         {
             UserAgent ua = new UserAgent();
             ua.MozillaProduct = userAgentString.Split(new char[] { ' ' }, 2)[0];
-            string platform = userAgentString.Substring(userAgentString.IndexOf(" (") + 2);
-            platform = platform.Substring(0, platform.IndexOf(")"));
+            // A user-agent without a " (...)" part, such as a command-line client's, has an empty
+            // platform.
+            string platform = Regex.Match(userAgentString, @" \(([^)]*)\)").Groups[1].Value;
 
             // The browser token is the word right after "(KHTML, like Gecko) ", split on '/', so
             // "Version/7.0" gives ["Version", "7.0"].
@@ -107,10 +109,14 @@ namespace RaldeZo
             {
                 string[] platformElements = platform.Split(new string[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
 
-                var p2 = platformElements[1].Split(new char[] { ' ' });
+                // The older layout "Linux; U; Android 2.2; en-us; Nexus One Build/FRF91" has a
+                // one-word entry in slot 1, which moves Android to slot 2 and the device, after the
+                // language, to slot 4.
+                int slot = platformElements[1].Contains(" ") ? 1 : 2;
+                var p2 = platformElements[slot].Split(new char[] { ' ' });
                 ua.PlatformName = p2[0];
                 ua.PlatformVersion = p2[1];
-                ua.Device = platformElements[2].Split(new char[] { ' ' })[0];
+                ua.Device = platformElements[slot * 2].Split(new char[] { ' ' })[0];
             }
             else if (platform.StartsWith("Windows"))
             {

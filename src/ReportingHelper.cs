@@ -41,6 +41,7 @@ namespace RaldeZo {
                     }
                     else {
                         var output = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd().ToString();
+                        ex.Response.Close();
                         if (res != null) {
                             res.Close();
                         }
@@ -52,6 +53,11 @@ namespace RaldeZo {
                 }
                 catch (Exception e) {
                     errorMsg = ex.Message + " :: " + e.Message;
+                }
+            }
+            finally {
+                if (res != null) {
+                    res.Close();
                 }
             }
 
@@ -68,7 +74,7 @@ namespace RaldeZo {
             queryString.Append("&rc:Toolbar=false");
 
             foreach (var p in parameters) {
-                queryString.AppendFormat("&{0}={1}", p.Key, p.Value);
+                queryString.AppendFormat("&{0}={1}", p.Key, Uri.EscapeDataString(p.Value.ToString()));
             }
 
             queryString.AppendFormat("&rs:Format={0}", GetFormat(format));
@@ -112,11 +118,11 @@ namespace RaldeZo {
         public string Key { get; set; }
         public object Value {
             get {
-                if (value.GetType() == typeof(DateTime)) {
+                if (value is DateTime) {
                     return ((DateTime)value).ToString("M/d/yyyy H:mm:ss", CultureInfoHelper.CultureInfoEN);
                 }
 
-                return value.ToString();
+                return Convert.ToString(value);
             }
 
             set {

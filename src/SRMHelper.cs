@@ -19,7 +19,7 @@ namespace RaldeZo {
                 string bodyDetail = HttpUtility.UrlEncode(ex.Message);
                 createdBy = string.IsNullOrEmpty(createdBy) ? "srmdefaultuser" : createdBy;
 
-                urlReq = urlReq + "username=" + createdBy;
+                urlReq = urlReq + "username=" + HttpUtility.UrlEncode(createdBy);
                 urlReq = urlReq + "&applicationId=" + applicationId.ToString();
                 urlReq = urlReq + "&detail=" + bodyDetail;
                 urlReq = urlReq + "&cipherText=" + cipherText;
@@ -36,15 +36,16 @@ namespace RaldeZo {
                 System.IO.Stream dataStream = request.GetRequestStream();
                 dataStream.Write(byteArray, 0, byteArray.Length);
                 dataStream.Close();
-                WebResponse response = request.GetResponse();
-                Console.WriteLine(((HttpWebResponse)response).StatusDescription);
-                dataStream = response.GetResponseStream();
-                System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
-                Console.WriteLine(reader.ReadToEnd());
-                reader.Close();
-                dataStream.Close();
-                response.Close();
-                return true;
+                using (WebResponse response = request.GetResponse()) {
+                    Console.WriteLine(((HttpWebResponse)response).StatusDescription);
+                    dataStream = response.GetResponseStream();
+                    System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
+                    Console.WriteLine(reader.ReadToEnd());
+                    reader.Close();
+                    dataStream.Close();
+                    response.Close();
+                    return true;
+                }
             }
             catch (Exception) {
                 return false;

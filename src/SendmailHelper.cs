@@ -54,7 +54,7 @@ namespace RaldeZo {
 
                     String emailContent = Resources.PRINOVIOExceptionReporter;
 
-                    emailContent = emailContent.Replace("{errorMessage}", exception.GetBaseException().GetType() + " : " + exception.Message);
+                    emailContent = emailContent.Replace("{errorMessage}", exception.GetBaseException().GetType() + " : " + exception.GetBaseException().Message);
                     emailContent = emailContent.Replace("{errorDetail}", exception.ToString());
                     emailContent = emailContent.Replace("{applicationData}", "Application : " + (assembly != null ? assembly.FullName : ""));
                     emailContent = emailContent.Replace("{dateCreated}", DateTime.Now.ToString("dd/MM/yyy HH:mm"));
@@ -86,7 +86,7 @@ namespace RaldeZo {
                             }
                         }
                         emailContent = emailContent.Replace("{HTTP_X_FORWARDED_FOR}", httpRequest.ServerVariables["HTTP_X_FORWARDED_FOR"]);
-                        emailContent = emailContent.Replace("{HTTP_REFERER}", httpRequest.Url.ToString());
+                        emailContent = emailContent.Replace("{HTTP_REFERER}", httpRequest.ServerVariables["HTTP_REFERER"]);
                         emailContent = emailContent.Replace("{HTTP_USER_AGENT}", httpRequest.UserAgent);
                         emailContent = emailContent.Replace("{openCommentTag}", "");
                         emailContent = emailContent.Replace("{closeCommentTag}", "");
@@ -122,6 +122,10 @@ namespace RaldeZo {
                         if (isBeta) exceptionReportView.ShowExceptionReport(applicationName, username, myPublicIP, exception, false);
 
                         return false;
+                    }
+                    finally {
+                        mailMessage.Dispose();
+                        smtpClient.Dispose();
                     }
                 }
             }

@@ -63,7 +63,7 @@ namespace RaldeZo
         }
 
         /// <summary>
-        /// Returns true with the first DNS-eligible unicast address of an up, non-loopback
+        /// Returns true with the first DNS-eligible unicast IPv4 address of an up, non-loopback
         /// interface. ipAddress is left untouched when nothing qualifies, and errorMsg stays empty
         /// in that case.
         /// </summary>
@@ -91,11 +91,10 @@ namespace RaldeZo
                 {
                     foreach (UnicastIPAddressInformation t1 in t.GetIPProperties().UnicastAddresses)
                     {
-                        if (t1.IsDnsEligible)
+                        // Only an IPv4 address gives the four dotted bytes; IPv6 ones are passed over.
+                        if (t1.IsDnsEligible && t1.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                         {
                             byte[] ipBytes = t1.Address.GetAddressBytes();
-                            // Only the first four bytes are read, so an IPv6 address listed first
-                            // is cut to four dotted bytes.
                             ipAddress = ipBytes[0] + "." + ipBytes[1] + "." + ipBytes[2] + "." + ipBytes[3];
                             return true;
                         }

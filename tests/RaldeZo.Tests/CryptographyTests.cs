@@ -158,8 +158,11 @@ namespace RaldeZo.Tests
                 Assert.Throws<InvalidOperationException>(() => console.Id);
 
                 console = Process.GetProcessById(id);
-                manager.pgpDecryptFile(Path.Combine(keyring.Home, "missing.pgp"), "secret", console);
+                Assert.Throws<FileNotFoundException>(() => manager.pgpDecryptFile(Path.Combine(keyring.Home, "missing.pgp"), "secret", console));
                 Assert.Equal(id, console.Id);
+                string armored = Write("doc.asc", "encrypted");
+                manager.pgpDecryptFile(armored, "secret", console);
+                Assert.True(File.Exists(armored));
                 File.WriteAllText(stale, "encrypted");
                 manager.pgpDecryptFile(stale, "secret", console);
                 Assert.False(File.Exists(input));

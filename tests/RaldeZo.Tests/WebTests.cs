@@ -83,6 +83,8 @@ namespace RaldeZo.Tests
         [InlineData("Mozilla/5.0 (iPhone; CPU iPhone OS 7_0 like Mac OS X) AppleWebKit/537.51.1 (KHTML, like Gecko) Version/7.0 Mobile/11A465 Safari/9537.53", "iOS|7.0|iPhone|Safari|7.0")]
         [InlineData("Mozilla/5.0 (iPhone; CPU iPhone OS 8_1 like Mac OS X) AppleWebKit/600.1.4 (KHTML, like Gecko) Mobile/12B411", "iOS|8.1|iPhone|Mail|12B411")]
         [InlineData("Mozilla/5.0 (Linux; Android 4.4.2; Nexus 5 Build/KOT49H) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/32.0.1700.99 Mobile Safari/537.36", "Android|4.4.2|Nexus|Chrome|32.0.1700.99")]
+        [InlineData("Mozilla/5.0 (Linux; U; Android 2.2; en-us; Nexus One Build/FRF91) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile Safari/533.1", "Android|2.2|Nexus|Version|4.0")]
+        [InlineData("curl/7.68.0", "||||")]
         [InlineData("Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 5.1; .NET CLR 1.1.4322; .NET CLR 2.0.50727)", "Windows|5.1||MSIE 7.0|7.0")]
         [InlineData("Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0)", "Windows|6.0||MSIE 7.0|7.0")]
         [InlineData("Mozilla/5.0 (Macintosh; Intel Mac OS X 10_9_2) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/33.0.1750.152 Safari/537.36", "|||Chrome|33.0.1750.152")]
