@@ -72,7 +72,7 @@ namespace RaldeZo
 
             // A string that starts with seconds is tried first, because the general pattern below
             // would otherwise read the leading number as another unit.
-            Regex miniRegex = new Regex(@"^(\d{1,2})\s?(วินาที|วิ)");
+            Regex miniRegex = new Regex(@"^([0-9]{1,2})\s?(วินาที|วิ)");
             if (miniRegex.IsMatch(str))
             {
                 seconds = Convert.ToInt32(miniRegex.Match(str).Groups[1].Value);
@@ -82,7 +82,7 @@ namespace RaldeZo
             {
                 // Every part is optional and the pattern is not anchored, so it always matches. An
                 // empty match leaves all values at 0.
-                Regex rg = new Regex(@"((\d{1,2})\s?(วัน|ว))?\s?((\d{1,3})\s?(ชั่วโมง|ช))?\s?((\d{1,3})\s?(นาที|น))?\s?((\d{1,2})\s?(วินาที|วิ))?\s?");
+                Regex rg = new Regex(@"(([0-9]{1,2})\s?(วัน|ว))?\s?(([0-9]{1,3})\s?(ชั่วโมง|ช))?\s?(([0-9]{1,3})\s?(นาที|น))?\s?(([0-9]{1,2})\s?(วินาที|วิ))?\s?");
                 Match match = rg.Match(str);
                 // The group numbers depend on the pattern's parenthesis order. Groups 2, 5, 8 and
                 // 11 hold the numbers.
@@ -260,9 +260,8 @@ namespace RaldeZo
 
         public static string ToSQLDateString(DateTime DateTime)
         {
-            // Gives a date in #MM/dd/yyyy# form. The "/" follows the current culture's date
-            // separator.
-            return "#" + DateTime.ToString("MM/dd/") + DateTime.Year.ToString() + "#";
+            // Gives a date in #MM/dd/yyyy# form, with "/" whatever the culture's date separator.
+            return "#" + DateTime.ToString("MM'/'dd'/'") + DateTime.Year.ToString() + "#";
         }
 
         #endregion

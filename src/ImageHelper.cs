@@ -89,6 +89,7 @@ namespace RaldeZo
             // A white fill first makes transparent areas white, since JPEG has no alpha.
             oGraphics.FillRectangle(Brushes.White, 0, 0, lnNewWidth, lnNewHeight);
             oGraphics.DrawImage(loBMP, 0, 0, lnNewWidth, lnNewHeight);
+            oGraphics.Dispose();
             bmpResized.Save(loMemoryStream, System.Drawing.Imaging.ImageFormat.Jpeg);
             bmpResized.Dispose();
             loBMP.Dispose();
@@ -121,6 +122,7 @@ namespace RaldeZo
             System.Drawing.Image img = System.Drawing.Image.FromStream(new MemoryStream(pic));
             double width = img.Width;
             double height = img.Height;
+            img.Dispose();
             // Aspect ratio; a horizontal length of 600 on a 1200x800 source gives 600x400.
             double wh = (double)width/height;
             if(orientation == ImageOrientation.Horizontal)
@@ -191,6 +193,7 @@ namespace RaldeZo
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
             g.DrawImage(b, 0, 0, w, h);
             g.Dispose();
+            b.Dispose();
             return bmp;
         }
 
@@ -218,6 +221,9 @@ namespace RaldeZo
             croppedGraphics.CompositingQuality = CompositingQuality.HighQuality;
 
             croppedGraphics.DrawImage(newBitmap, 0, 0, CroppedRegion, GraphicsUnit.Pixel);
+            croppedGraphics.Dispose();
+            newBitmap.Dispose();
+            tempBitmap.Dispose();
                        
             return croppedImg;
         }
@@ -230,15 +236,16 @@ namespace RaldeZo
             //++ Copture screen.
             var screenshot = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height, PixelFormat.Format32bppArgb);
             // Only the primary screen is captured.
-            Graphics.FromImage(screenshot).CopyFromScreen(Screen.PrimaryScreen.Bounds.X, Screen.PrimaryScreen.Bounds.Y, 0, 0, Screen.PrimaryScreen.Bounds.Size, CopyPixelOperation.SourceCopy);
+            using (Graphics screenGraphics = Graphics.FromImage(screenshot))
+                screenGraphics.CopyFromScreen(Screen.PrimaryScreen.Bounds.X, Screen.PrimaryScreen.Bounds.Y, 0, 0, Screen.PrimaryScreen.Bounds.Size, CopyPixelOperation.SourceCopy);
             //++ Change to byte image.
             //++ image size show  smaller 
             using(MemoryStream memoryStream = new MemoryStream())
             {
-                // The size is 77 percent of the whole virtual screen, so on several monitors the
-                // primary capture is stretched to that size.
-                var shot = new Bitmap(screenshot, new Size(SystemInformation.VirtualScreen.Width * 77 / 100, SystemInformation.VirtualScreen.Height * 77 / 100));
-                shot.Save(memoryStream, ImageFormat.Jpeg);
+                // The size is 77 percent of the primary screen's.
+                using (var shot = new Bitmap(screenshot, new Size(screenshot.Width * 77 / 100, screenshot.Height * 77 / 100)))
+                    shot.Save(memoryStream, ImageFormat.Jpeg);
+                screenshot.Dispose();
                 return memoryStream.ToArray();
             }
         }
@@ -246,12 +253,9 @@ namespace RaldeZo
         public static System.Drawing.Image ToImage(this byte[] inputByteArray)
         {
             Image rImage = null;
-            // GDI+ needs the source stream for the image's whole lifetime, so disposing it here
-            // can make later saves or draws fail.
-            using (MemoryStream stream1 = new MemoryStream(inputByteArray))
-            {
-                rImage = Image.FromStream(stream1);
-            }
+            // GDI+ needs the source stream for the image's whole lifetime, so it is left open.
+            MemoryStream stream1 = new MemoryStream(inputByteArray);
+            rImage = Image.FromStream(stream1);
             return rImage;
         }
     }

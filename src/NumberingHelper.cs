@@ -72,9 +72,7 @@ namespace RaldeZo
         {
             if (!string.IsNullOrEmpty(str) && IsInteger(str))
             {
-                // This parse uses the current culture, not the TH provider IsInteger checked with,
-                // so the two can disagree on separators and throw.
-                return int.Parse(str, NumberStyles.Any);
+                return int.Parse(str, NumberStyles.Any, FormatProviderHelper.formatProviderTH);
             }
             return 0;
         }
@@ -87,9 +85,7 @@ namespace RaldeZo
         {
             if (!string.IsNullOrEmpty(str) && IsInteger64(str))
             {
-                // Same culture mismatch as ToInt: the check uses the TH provider and the parse
-                // uses the current culture.
-                return Int64.Parse(str, NumberStyles.Any);
+                return Int64.Parse(str, NumberStyles.Any, FormatProviderHelper.formatProviderTH);
             }
 
             return 0;
@@ -249,8 +245,8 @@ namespace RaldeZo
         }
 
         /// <summary>
-        /// Words are returned in title case and end in " Only". DecStyle 1 sets strCents, but only
-        /// iCents is used to spell the cents.
+        /// Words are returned in title case, after "Minus" for a negative amount, and end in " Only".
+        /// DecStyle 1 sets strCents, but only iCents is used to spell the cents.
         /// </summary>
         public static String BahtTextInEnglish(String sNum, String bahtStr, String stangStr, Int32 DecStyle)
         {
@@ -371,7 +367,7 @@ namespace RaldeZo
                 // get here.
                 strTemp2 = strTemp2 + " And " + strTenth[0, iCents] + " " + stangStr;
             }
-            return (strTmpNum.Length == 0 ? strTenth[0, 0] : strTmpNum) + " " + bahtStr + strTemp2 + " Only";
+            return (sNum.StartsWith("-") ? "Minus " : "") + (strTmpNum.Length == 0 ? strTenth[0, 0] : strTmpNum) + " " + bahtStr + strTemp2 + " Only";
         }
         /// <summary>
         /// แปลงจำนวนเต็มให้อยู่ในรูปแบบเลขฐานสอง

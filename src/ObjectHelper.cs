@@ -75,13 +75,15 @@ namespace RaldeZo
 
             List<PropertyInfo> properties = typeof(T).GetProperties().ToList();
 
-            // A new-expression selects several properties, and a single member access selects one.
-            // Any other body leaves every property in the list.
+            // A new-expression selects several properties, and a single member access selects one;
+            // a value-type member comes boxed in a Convert, which is looked through. Any other body
+            // leaves every property in the list.
             if (interest != null)
             {
-                if (interest.Body.NodeType == ExpressionType.New)
+                Expression body = interest.Body.NodeType == ExpressionType.Convert ? ((UnaryExpression)interest.Body).Operand : interest.Body;
+                if (body.NodeType == ExpressionType.New)
                 {
-                    NewExpression expr = (NewExpression)interest.Body;
+                    NewExpression expr = (NewExpression)body;
                     string[] members = expr.Members.Select(s => s.Name).ToArray();
                     string[] propertyNames = properties.Select(s => s.Name).ToArray();
                     string[] strExcept = members.Except(propertyNames).ToArray();
@@ -93,9 +95,9 @@ namespace RaldeZo
 
                     properties = properties.Where(r => members.Contains(r.Name)).ToList();
                 }
-                else if (interest.Body.NodeType == ExpressionType.MemberAccess)
+                else if (body.NodeType == ExpressionType.MemberAccess)
                 {
-                    MemberExpression expr = (MemberExpression)interest.Body;
+                    MemberExpression expr = (MemberExpression)body;
 
                     // A member that is not a property of T leaves the list empty rather than
                     // throwing.

@@ -29,6 +29,8 @@ namespace RaldeZo {
             if (weight < 1) {
                 weight = 1;
             }
+            // Bands run in whole grams, so a part of a gram counts as the next gram.
+            weight = Math.Ceiling(weight);
 
             return GetPostalPrices(shippingType).Single(c => c.StartWeight <= weight && c.EndWeight >= weight).Cost;
         }

@@ -153,9 +153,8 @@ namespace RaldeZo
         void txt_ValidatedEmail(object sender, EventArgs e)
         {
             var txt = (TextBox)sender;
-            // The pattern has no anchors and emailDomain is taken as a regex, so a dot in it
-            // matches any character and the domain may sit anywhere in the text.
-            var reg = new Regex(@"\w+([-+.']\w+)*" + emailDomain);
+            // The whole text must be the address, ending in emailDomain as it is written.
+            var reg = new Regex(@"^\w+([-+.']\w+)*" + Regex.Escape(emailDomain) + "$");
 
             if (reg.IsMatch(txt.Text))
             {

@@ -33,7 +33,7 @@ namespace RaldeZo
             {
                 string extension = Path.GetExtension(zipFileName);
                 if (!string.IsNullOrEmpty(extension))
-                    zipFileName = zipFileName.Replace(extension, "");
+                    zipFileName = zipFileName.Substring(0, zipFileName.Length - extension.Length);
                 // path is joined without a separator, so it must end with one.
                 zipFileName = string.Format("{0}{1}.zip", path, zipFileName);
 

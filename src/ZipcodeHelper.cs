@@ -32,13 +32,13 @@ namespace RaldeZo {
         /// <summary>รับค่ารหัสไปรษณีย์ แล้วรีเทินค่า จังหวัด</summary>
         public static string GetProvince(int ZipCode) {
             GetPostInfo();
-            return postInfos.FirstOrDefault(c => c.Zipcode == ZipCode).City;
+            return postInfos.FirstOrDefault(c => c.Zipcode == ZipCode)?.City;
         }
 
         /// <summary>รับค่ารหัสไปรษณีย์ แล้วรีเทินค่า อำเภอ</summary>
         public static string GetAmphur(int ZipCode) {
             GetPostInfo();
-            return postInfos.FirstOrDefault(c => c.Zipcode == ZipCode).Amphur;
+            return postInfos.FirstOrDefault(c => c.Zipcode == ZipCode)?.Amphur;
         }
 
         /// <summary>รับค่า จังหวัด แล้วรีเทินค่า รายการอำเภอทั้งหมดในจังหวัดนั้น</summary>
@@ -70,7 +70,7 @@ namespace RaldeZo {
         /// <summary>รับค่า รหัสไปรษณีย์ แล้วรีเทิร์น ที่ทำการไปรษณีย์</summary>
         public static string GetPostStation(int zipCode) {
             GetPostInfo();
-            return postInfos.FirstOrDefault(c => c.Zipcode == zipCode).PostStationName.ToString();
+            return postInfos.FirstOrDefault(c => c.Zipcode == zipCode)?.PostStationName.ToString();
         }
     }
 }

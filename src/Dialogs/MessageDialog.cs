@@ -35,7 +35,8 @@ namespace RaldeZo.Dialogs
 
         /// <summary>
         /// ShowDialog runs inside the constructor, so creating the dialog displays it and blocks
-        /// until it closes. The instance is already closed when the constructor returns.
+        /// until it closes. The instance is already closed and disposed, its timer with it, when
+        /// the constructor returns.
         /// </summary>
         public MessageDialog(TypeMessages typeMessage, string message, Image image)
         {
@@ -48,6 +49,7 @@ namespace RaldeZo.Dialogs
             // show a blank label.
             lblMessage.Text = "";
             ShowDialog();
+            Dispose();
         }
 
         private void MessageDialog_Load(object sender, EventArgs e)

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using RaldeZo.FluentDateTime;
 using Xunit;
 
@@ -20,6 +22,10 @@ namespace RaldeZo.Tests
             Assert.Equal("5น.", DateTime.Now.AddMinutes(-5).ToTimeRemainingStringShort());
             Assert.Equal(new DateTime(2024, 3, 5, 10, 15, 0), at.ToThresholdTime(15));
             Assert.Equal("#03/05/2024#", DateTimeHelper.ToSQLDateString(at));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal("#03/05/2024#", DateTimeHelper.ToSQLDateString(at)); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(TimeSpan.FromHours(2), at.Elapsed(at.AddHours(2)));
             Assert.True(DateTime.Now.AddHours(-1).Elapsed() >= TimeSpan.FromHours(1));
             Assert.Equal(30, DateTime.Today.AddYears(-30).GetYearsOld());

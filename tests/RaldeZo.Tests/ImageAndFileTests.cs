@@ -75,7 +75,7 @@ namespace RaldeZo.Tests
             Assert.Equal(new Size(200, 100), png.ToImage().Size);
 
             var shot = ImageHelper.CaptureException("RaldeZo").ToImage();
-            Assert.Equal(new Size(SystemInformation.VirtualScreen.Width * 77 / 100, SystemInformation.VirtualScreen.Height * 77 / 100), shot.Size);
+            Assert.Equal(new Size(Screen.PrimaryScreen.Bounds.Width * 77 / 100, Screen.PrimaryScreen.Bounds.Height * 77 / 100), shot.Size);
             Assert.Equal(ImageFormat.Jpeg, shot.RawFormat);
         }
 

@@ -26,6 +26,7 @@ namespace RaldeZo.Tests
             Assert.Equal(new object[] { 30, 31 }, new[] { all[1].SourceValue, all[1].TargetValue });
             Assert.Equal(new[] { "Name", "Age" }, Before.CompareTo(After, c => new { c.Name, c.Age }).Select(c => c.Name));
             Assert.Equal(new[] { "Note" }, Before.CompareTo(After, c => c.Note).Select(c => c.Name));
+            Assert.Equal(new[] { "Age" }, Before.CompareTo(After, c => c.Age).Select(c => c.Name));
             Assert.Equal(new[] { "Note" }, Before.CompareToIgnore(After, c => new { c.Name, c.Age }).Select(c => c.Name));
 
             var customer = new Customer { Name = "  สมชาย ", Note = null };

@@ -19,6 +19,7 @@ namespace RaldeZo.Tests
         [InlineData(0.5, PostalCostCalculator.PostalType.RegisteredLetter, 16)]
         [InlineData(20, PostalCostCalculator.PostalType.cerifiedLetter, 19)]
         [InlineData(21, PostalCostCalculator.PostalType.cerifiedLetter, 21)]
+        [InlineData(20.5, PostalCostCalculator.PostalType.cerifiedLetter, 21)]
         [InlineData(2000, PostalCostCalculator.PostalType.Letter, 45)]
         [InlineData(1501, PostalCostCalculator.PostalType.EMS, 97)]
         [InlineData(20000, PostalCostCalculator.PostalType.EMS, 804)]
@@ -59,7 +60,7 @@ namespace RaldeZo.Tests
                 Assert.NotEqual("", ZipcodeHelper.GetZipCode(pair.Item1, pair.Item2));
             Assert.Equal("", ZipcodeHelper.GetZipCode("ถลาง", "เชียงใหม่"));
             Assert.Equal("เมืองภูเก็ต", ZipcodeHelper.GetPostStation(83100));
-            Assert.Throws<NullReferenceException>(() => ZipcodeHelper.GetProvince(99999));
+            Assert.Null(ZipcodeHelper.GetProvince(99999) ?? ZipcodeHelper.GetAmphur(99999) ?? ZipcodeHelper.GetPostStation(99999));
         }
 
         [Fact]

@@ -298,18 +298,20 @@ namespace RaldeZo.Tests
         {
             var texts = new System.Collections.Generic.List<string>();
             Form shown = null;
+            Label label = null;
             var watch = System.Diagnostics.Stopwatch.StartNew();
             Modal.Run(() => new MessageDialog(MessageDialog.TypeMessages.Error, "", null), form =>
             {
                 shown = form;
-                texts.Add(form.Text + "|" + form.Controls.OfType<Label>().Single().Text);
+                label = form.Controls.OfType<Label>().Single();
+                texts.Add(form.Text + "|" + label.Text);
                 return false;
             });
             Assert.InRange(watch.ElapsedMilliseconds, 1800, 4000);
             Assert.Contains("พบข้อผิดพลาด|ข้อมูลที่สแกนไม่ถูกต้อง กรุณาตรวจสอบ...2", texts);
             Assert.Contains("พบข้อผิดพลาด|ข้อมูลที่สแกนไม่ถูกต้อง กรุณาตรวจสอบ...1", texts);
-            Assert.Equal(Color.Red, shown.Controls.OfType<Label>().Single().ForeColor);
-            Assert.True(shown.IsDisposed || !shown.Visible);
+            Assert.Equal(Color.Red, label.ForeColor);
+            Assert.True(shown.IsDisposed);
         }
 
         [Fact]
