@@ -45,8 +45,8 @@ namespace RaldeZo
                 if (httpRequest != null || assembly != null)
                 {
                     String Machine = Environment.MachineName;
-                    int countHttpRequestCounty = 0;
-                    int countHttpRequestDiffCount = 0;
+                    int serverVariablesCount = 0;
+                    int noOfNulls = 0;
                     Boolean isWindowsApplication = false;
 
                     if (String.IsNullOrEmpty(username))
@@ -145,20 +145,20 @@ namespace RaldeZo
 
                     if (httpRequest != null)
                     {
-                        countHttpRequestCounty = httpRequest.ServerVariables.Count;
-                        countHttpRequestDiffCount = 50 - countHttpRequestCounty;
+                        serverVariablesCount = httpRequest.ServerVariables.Count;
+                        noOfNulls = 50 - serverVariablesCount;
 
                         // Template slots {0} through {48} take the server variables in order;
                         // slots that have no variable are blanked so no placeholder is left in the
                         // mail.
-                        for (int i = 0; i < countHttpRequestCounty; i++)
+                        for (int i = 0; i < serverVariablesCount; i++)
                         {
                             stringTemplate = stringTemplate.Replace("{" + i.ToString() + "}", HttpUtility.HtmlEncode(httpRequest.ServerVariables[i]));
                         }
 
-                        if (countHttpRequestDiffCount != 0)
+                        if (noOfNulls != 0)
                         {
-                            for (int i = countHttpRequestCounty; i <= 48; i++)
+                            for (int i = serverVariablesCount; i <= 48; i++)
                             {
                                 stringTemplate = stringTemplate.Replace("{" + i.ToString() + "}", "");
                             }
@@ -241,10 +241,10 @@ namespace RaldeZo
                 // inner-exception text is skipped.
                 if (ex is DbEntityValidationException)
                 {
-                    var reerorMessage = ex as DbEntityValidationException;
+                    var validationException = ex as DbEntityValidationException;
                     result.AppendLine("DbEntityValidationException");
 
-                    foreach (var valResult in reerorMessage.EntityValidationErrors)
+                    foreach (var valResult in validationException.EntityValidationErrors)
                     {
                         result.AppendLine(valResult.Entry.Entity.ToString());
 

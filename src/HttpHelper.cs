@@ -113,9 +113,9 @@ namespace RaldeZo
                 // one-word entry in slot 1, which moves Android to slot 2 and the device, after the
                 // language, to slot 4.
                 int slot = platformElements[1].Contains(" ") ? 1 : 2;
-                var p2 = platformElements[slot].Split(new char[] { ' ' });
-                ua.PlatformName = p2[0];
-                ua.PlatformVersion = p2[1];
+                var osElements = platformElements[slot].Split(new char[] { ' ' });
+                ua.PlatformName = osElements[0];
+                ua.PlatformVersion = osElements[1];
                 ua.Device = platformElements[slot * 2].Split(new char[] { ' ' })[0];
             }
             else if (platform.StartsWith("Windows"))
@@ -154,8 +154,8 @@ namespace RaldeZo
         /// </summary>
         public static T ReadJson<T>(System.IO.Stream jsonStream)
         {
-            var _Serializer = new DataContractJsonSerializer(typeof(T));
-            return (T)_Serializer.ReadObject(jsonStream);
+            var serializer = new DataContractJsonSerializer(typeof(T));
+            return (T)serializer.ReadObject(jsonStream);
         }
 
         public async static Task<T> ExecuteAsync<T>(HttpRequestMessage req)

@@ -123,9 +123,9 @@ namespace RaldeZo
             string StrP, st, StrA;
             Int32 n, Pos;
             double x;
-            string Minus = "";
+            string result = "";
 
-            Minus = "";
+            result = "";
             if (sNum == "")
             {
                 return "";
@@ -141,7 +141,7 @@ namespace RaldeZo
             {
                 // The sign word is put into the result buffer first, so the number words are
                 // appended after it.
-                Minus = "ลบ";
+                result = "ลบ";
                 x = Math.Abs(x);
             }
             sNum = x.ToString("#.000000");
@@ -157,7 +157,7 @@ namespace RaldeZo
             sNum = x.ToString("#.00");
             nPos = sNum.Length;
             if (sNum.StartsWith("."))
-                Minus += "ศูนย์";
+                result += "ศูนย์";
 
             for (Pos = 1; Pos <= nPos - 3; Pos++)
             {
@@ -176,34 +176,34 @@ namespace RaldeZo
                     {
                         StrA = aNum[Int32.Parse(st)] + aPos[n];
                     }
-                    Minus += StrA;
+                    result += StrA;
                 }
                 // At every unit position except the last integer digit, a millions word closes the
                 // group, so 1,000,000 reads as one followed by "million".
                 if (n == 0 && (Pos != nPos - 3))
                 {
-                    Minus += "ล้าน";
+                    result += "ล้าน";
                 }
                 // A one in the units place of a millions group is read as "et" in Thai, except at
                 // the front of the number, after the sign word, which the next step puts back.
-                Minus = Minus.Replace("หนึ่งล้าน", "เอ็ดล้าน");
+                result = result.Replace("หนึ่งล้าน", "เอ็ดล้าน");
             }
-            Minus = Regex.Replace(Minus, "^(ลบ)?เอ็ดล้าน", "$1หนึ่งล้าน");
-            if (Minus.Length > 0)
+            result = Regex.Replace(result, "^(ลบ)?เอ็ดล้าน", "$1หนึ่งล้าน");
+            if (result.Length > 0)
             {
-                Minus += BahtStr;
+                result += BahtStr;
             }
             // A trailing one becomes "et" only when the integer has two or more digits, so 11 ends
             // in "et" but 1 keeps "one".
             if (nPos > 4)
             {
-                Minus = Minus.Replace("หนึ่ง" + BahtStr, "เอ็ด" + BahtStr);
+                result = result.Replace("หนึ่ง" + BahtStr, "เอ็ด" + BahtStr);
             }
 
             sNum = sNum.Substring(sNum.Length - 2, 2);
             if (sNum == "00")
             {
-                Minus += "ถ้วน";
+                result += "ถ้วน";
             }
             else
             {
@@ -216,17 +216,17 @@ namespace RaldeZo
                     {
                         StrP = StrP.Replace("หนึ่ง", "เอ็ด");
                     }
-                    Minus += StrP;
+                    result += StrP;
                 }
                 else
                 {
                     // This changes the local array for the rest of the call only.
                     aNum[0] = "ศูนย์";
-                    Minus = Minus + aNum[Int32.Parse(sNum.Substring(0, 1))]
+                    result = result + aNum[Int32.Parse(sNum.Substring(0, 1))]
                            + aNum[Int32.Parse(sNum.Substring(sNum.Length - 1, 1))] + StangStr;
                 }
             }
-            return Minus;
+            return result;
 
         }
 

@@ -27,16 +27,16 @@ namespace RaldeZo {
                     var machineName = Environment.MachineName;
                     var serverVariablesCount = 0;
                     var noOfNulls = 0;
-                    bool isBeta = false;
+                    bool isWindowsApplication = false;
 
                     if (string.IsNullOrEmpty(username)) username = Environment.UserName;
 
                     var host = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
                     var ip = host.AddressList;
-                    string myPublicIP = "";
+                    string localIP = "";
                     foreach (var ipAddress in ip) {
                         if (ipAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) {
-                            myPublicIP = ipAddress.ToString();
+                            localIP = ipAddress.ToString();
                         }
                     }
 
@@ -65,7 +65,7 @@ namespace RaldeZo {
 
                     emailContent = emailContent.Replace("{GI_MACHINE}", machineName);
 
-                    emailContent = emailContent.Replace("{GI_IP}", myPublicIP);
+                    emailContent = emailContent.Replace("{GI_IP}", localIP);
 
                     emailContent = emailContent.Replace("{GI_USER}", username);
 
@@ -99,7 +99,7 @@ namespace RaldeZo {
                         emailContent = emailContent.Replace("{closeCommentTag}", "-->");
                         emailContent = emailContent.Replace("{openWebCommentTag}", "");
                         emailContent = emailContent.Replace("{closeWebCommentTag}", "");
-                        isBeta = true;
+                        isWindowsApplication = true;
                     }
 
                     mailMessage.Body = emailContent;
@@ -112,14 +112,14 @@ namespace RaldeZo {
 
                         smtpClient.Send(mailMessage);
 
-                        if (isBeta) exceptionReportView.ShowExceptionReport(applicationName, username, myPublicIP, exception, true);
+                        if (isWindowsApplication) exceptionReportView.ShowExceptionReport(applicationName, username, localIP, exception, true);
 
 
                         return true;
 
                     }
                     catch {
-                        if (isBeta) exceptionReportView.ShowExceptionReport(applicationName, username, myPublicIP, exception, false);
+                        if (isWindowsApplication) exceptionReportView.ShowExceptionReport(applicationName, username, localIP, exception, false);
 
                         return false;
                     }

@@ -85,16 +85,16 @@ namespace RaldeZo
                 return false;
             }
 
-            foreach (NetworkInterface t in interfaces)
+            foreach (NetworkInterface adapter in interfaces)
             {
-                if (t.NetworkInterfaceType != NetworkInterfaceType.Loopback && t.OperationalStatus == OperationalStatus.Up)
+                if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback && adapter.OperationalStatus == OperationalStatus.Up)
                 {
-                    foreach (UnicastIPAddressInformation t1 in t.GetIPProperties().UnicastAddresses)
+                    foreach (UnicastIPAddressInformation unicastAddress in adapter.GetIPProperties().UnicastAddresses)
                     {
                         // Only an IPv4 address gives the four dotted bytes; IPv6 ones are passed over.
-                        if (t1.IsDnsEligible && t1.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                        if (unicastAddress.IsDnsEligible && unicastAddress.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                         {
-                            byte[] ipBytes = t1.Address.GetAddressBytes();
+                            byte[] ipBytes = unicastAddress.Address.GetAddressBytes();
                             ipAddress = ipBytes[0] + "." + ipBytes[1] + "." + ipBytes[2] + "." + ipBytes[3];
                             return true;
                         }
