@@ -83,7 +83,7 @@ namespace RaldeZo
             runProc.Close();
 
             // Only stderr is parsed, because gpg writes its status and diagnostic messages there.
-            return getDecryptResult(error.ToString());
+            return getDecryptResult(error);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace RaldeZo
             
             runProc.Close();
 
-            return getEncryptResult(error.ToString());
+            return getEncryptResult(error);
         }
 
         /// <summary>

@@ -381,7 +381,6 @@ namespace RaldeZo
             sMonth = startDate.Month;
             sYear = startDate.Year;
             DateTime tempEndDate;
-            tempEndDate=new DateTime();
             if (!endDate.HasValue) //endDate is null
                 tempEndDate = DateTime.Now;
             else

@@ -73,9 +73,7 @@ namespace RaldeZo
                         //insert log to DB, through the app config's connection string "ExceptionReporter"
                         using (SqlConnection connG = new SqlConnection(ConfigurationManager.ConnectionStrings["ExceptionReporter"]?.ConnectionString))
                         {
-                            SqlCommand cmdDB = new SqlCommand();
-                            cmdDB.Connection = connG;
-                            using (cmdDB = connG.CreateCommand())
+                            using (SqlCommand cmdDB = connG.CreateCommand())
                             {
                                 cmdDB.CommandText = @"INSERT INTO ExceptionReporter (ApplicationName, Version,Exception, SendToEmailAddress, IsOpenDialog, HttpRequest, Assemblys, UserName,Machine,IpAddress,DateCreated) VALUES (@ApplicationName, @Version,@Exception, @SendToEmailAddress, @IsOpenDialog, @HttpRequest, @Assemblys, @UserName,@Machine,@IpAddress,@DateCreated)";
                                 cmdDB.Parameters.AddWithValue("@ApplicationName", applicationName);

@@ -204,13 +204,11 @@ namespace RaldeZo
 
         public static Task<T> ExecuteAsync<T>(HttpMethod method, string url, HttpContent content = null)
         {
-            HttpMethod Method = method;
- 
    		    // Only one trailing slash is removed: "a//" becomes "a/".
    		    if(url.EndsWith("/"))
                 url = url.Substring(0, url.Length - 1);
 
-            HttpRequestMessage req =  new HttpRequestMessage(Method, url);
+            HttpRequestMessage req =  new HttpRequestMessage(method, url);
             if(content != null)
                 req.Content = content;
 
@@ -240,9 +238,7 @@ namespace RaldeZo
                         return ReadJson<T>(response.Content.ReadAsStreamAsync().Result);
                     #endregion
 
-                    var result = Convert.ChangeType(data, typeCode);
-
-                    return (T)result;
+                    return (T)Convert.ChangeType(data, typeCode);
                 }
             }
             catch (Exception) {
@@ -255,12 +251,10 @@ namespace RaldeZo
 
         public static T Execute<T>(HttpMethod method, string url, HttpContent content = null)
         {
-            HttpMethod Method = method;
- 
    		    if(url.EndsWith("/"))
                 url = url.Substring(0, url.Length - 1);
 
-            HttpRequestMessage req =  new HttpRequestMessage(Method, url);
+            HttpRequestMessage req =  new HttpRequestMessage(method, url);
             if(content != null)
                 req.Content = content;
 

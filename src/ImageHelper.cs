@@ -47,7 +47,6 @@ namespace RaldeZo
         public static MemoryStream ResizeImage(Bitmap bitmap , int lnWidth, int  lnHeight)
         {
             Bitmap loBMP = bitmap;
-            System.Drawing.Imaging.ImageFormat loFormat = loBMP.RawFormat;
 
             int lnNewWidth = 0;
             int lnNewHeight = 0;
@@ -84,7 +83,7 @@ namespace RaldeZo
             }
             //++ Resize Image.
             Bitmap bmpResized = new Bitmap(lnNewWidth, lnNewHeight);
-            System.Drawing.Graphics oGraphics = System.Drawing.Graphics.FromImage((System.Drawing.Image)bmpResized);
+            System.Drawing.Graphics oGraphics = System.Drawing.Graphics.FromImage(bmpResized);
             oGraphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             // A white fill first makes transparent areas white, since JPEG has no alpha.
             oGraphics.FillRectangle(Brushes.White, 0, 0, lnNewWidth, lnNewHeight);
@@ -124,7 +123,7 @@ namespace RaldeZo
             double height = img.Height;
             img.Dispose();
             // Aspect ratio; a horizontal length of 600 on a 1200x800 source gives 600x400.
-            double wh = (double)width/height;
+            double wh = width/height;
             if(orientation == ImageOrientation.Horizontal)
             {
                 width = length;
@@ -229,11 +228,11 @@ namespace RaldeZo
         }
 
         /// <summary>
-        /// Copture screen.
+        /// Capture screen.
         /// </summary>
         public static byte[] CaptureException(string ProjectName)
         {
-            //++ Copture screen.
+            //++ Capture screen.
             var screenshot = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height, PixelFormat.Format32bppArgb);
             // Only the primary screen is captured.
             using (Graphics screenGraphics = Graphics.FromImage(screenshot))
@@ -252,11 +251,9 @@ namespace RaldeZo
 
         public static System.Drawing.Image ToImage(this byte[] inputByteArray)
         {
-            Image rImage = null;
             // GDI+ needs the source stream for the image's whole lifetime, so it is left open.
-            MemoryStream stream1 = new MemoryStream(inputByteArray);
-            rImage = Image.FromStream(stream1);
-            return rImage;
+            MemoryStream stream = new MemoryStream(inputByteArray);
+            return Image.FromStream(stream);
         }
     }
 }

@@ -125,7 +125,6 @@ namespace RaldeZo
             double x;
             string result = "";
 
-            result = "";
             if (sNum == "")
             {
                 return "";
@@ -265,7 +264,7 @@ namespace RaldeZo
                        };
 
             string strTmpNum, strCents = "";
-            bool bIsCents = (DecStyle == 1) ? true : false;
+            bool bIsCents = DecStyle == 1;
 
             int iFullNum, iCents, iIndex = sNum.IndexOf(".");
 

@@ -40,7 +40,7 @@ namespace RaldeZo {
                             errorMsg = string.Format("{0} : {1}", ex.Message, ex.InnerException.Message);
                     }
                     else {
-                        var output = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd().ToString();
+                        var output = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
                         ex.Response.Close();
                         if (res != null) {
                             res.Close();
@@ -126,7 +126,7 @@ namespace RaldeZo {
             }
 
             set {
-                this.value = value; ;
+                this.value = value;
             }
         }
     }

@@ -32,9 +32,8 @@ namespace RaldeZo {
                     if (string.IsNullOrEmpty(username)) username = Environment.UserName;
 
                     var host = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
-                    var ip = host.AddressList;
                     string localIP = "";
-                    foreach (var ipAddress in ip) {
+                    foreach (var ipAddress in host.AddressList) {
                         if (ipAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) {
                             localIP = ipAddress.ToString();
                         }

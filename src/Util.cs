@@ -136,7 +136,7 @@ namespace RaldeZo
                 // and a remainder of 1 gives 0.
                 int subsum2 = (11 - sum % 11) % 10;
 
-                isValid = Convert.ToInt32(id.Substring(id.Length - 1, 1)) == Convert.ToInt32(subsum2);
+                isValid = Convert.ToInt32(id.Substring(id.Length - 1, 1)) == subsum2;
             }
 
 
@@ -244,7 +244,7 @@ namespace RaldeZo
                     // Only direct children of the group are toggled; nested text boxes keep their
                     // state.
                     if (ctrl is TextBox)
-                        ((TextBox)ctrl).Enabled = chk.Checked;
+                        ctrl.Enabled = chk.Checked;
                 }
             };
         }

@@ -184,7 +184,7 @@ namespace RaldeZo
         void rad_ValidatedNonEmptyWhenChecked(object sender, EventArgs e)
         {
             RadioButton rad = (RadioButton)sender;
-            var txt = (TextBox)associatedTextBoxes[rad.Name];
+            var txt = associatedTextBoxes[rad.Name];
 
             if (rad.Checked)
             {
@@ -204,7 +204,7 @@ namespace RaldeZo
         void chk_ValidatedNonEmptyWhenChecked(object sender, EventArgs e)
         {
             CheckBox chk = (CheckBox)sender;
-            var txt = (TextBox)associatedTextBoxes[chk.Name];
+            var txt = associatedTextBoxes[chk.Name];
 
             if (chk.Checked)
             {
