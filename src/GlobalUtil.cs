@@ -1,10 +1,3 @@
-using System.Net.Http;
-using System.Windows.Forms;
-using ICSharpCode.SharpZipLib.Zip;
-
-using RaldeZo;
-using RaldeZo.Dialogs;
-
 namespace RaldeZo
 {
     public enum ReportFormat
