@@ -300,9 +300,10 @@ namespace RaldeZo
             {
                 // Only a ".pgp" input has an output of another name to clear; any other would be the
                 // input itself.
-                if (inputFilePath.EndsWith(".pgp") && File.Exists((Regex.Replace(inputFilePath, @"\.pgp$", ""))))
+                string outputFilePath = Regex.Replace(inputFilePath, @"\.pgp$", "");
+                if (inputFilePath.EndsWith(".pgp") && File.Exists(outputFilePath))
                 {
-                    File.Delete((Regex.Replace(inputFilePath, @"\.pgp$", ""))); // This is bad work around
+                    File.Delete(outputFilePath); // This is bad work around
                 }
                 Thread.Sleep(50);
                 transferText("pgp.exe \"" + inputFilePath + "\"", runProc.MainWindowHandle);

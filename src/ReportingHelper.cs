@@ -27,7 +27,6 @@ namespace RaldeZo {
 
                 res = (HttpWebResponse)req.GetResponse();
                 bts = IOHelper.ReadToEnd(res.GetResponseStream());
-                res.Close();//close หลังอ่านเสร็จ
                 errorMsg = null;
 
             }
@@ -42,9 +41,6 @@ namespace RaldeZo {
                     else {
                         var output = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
                         ex.Response.Close();
-                        if (res != null) {
-                            res.Close();
-                        }
                         output = output.Replace("\r\n", "").Replace("\t", "");
                         Regex reg = new Regex("<li>.*?<a");
                         output = reg.Match(output).Value;

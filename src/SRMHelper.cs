@@ -43,7 +43,6 @@ namespace RaldeZo {
                     Console.WriteLine(reader.ReadToEnd());
                     reader.Close();
                     dataStream.Close();
-                    response.Close();
                     return true;
                 }
             }
